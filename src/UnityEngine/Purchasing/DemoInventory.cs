@@ -1,0 +1,21 @@
+using UnityEngine;
+
+namespace UnityEngine.Purchasing
+{
+    [AddComponentMenu("")]
+    public class DemoInventory : MonoBehaviour
+    {
+        public void Fulfill(string productId)
+        {
+            switch (productId)
+            {
+                case "100.gold.coins":
+                    UnityEngine.Debug.Log("You Got Money!");
+                    break;
+                default:
+                    UnityEngine.Debug.Log(string.Format("Unrecognized productId \"{0}\"", productId));
+                    break;
+            }
+        }
+    }
+}
