@@ -104,7 +104,7 @@ public class Achievement {
 		if(!m_Incremental) return;
 
 		
-		while ( m_Value >= m_StepTarget[m_Step] ) {
+		while ( m_Step <= m_size && m_Value >= m_StepTarget[m_Step] ) {
 
 			if(debug) Debug.Log("  |_calculating");
 

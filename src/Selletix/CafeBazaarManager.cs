@@ -19,6 +19,7 @@ namespace Selletix {
 		private IPurchaseListener m_listener;
 		
 		protected override void Awake () {
+			m_store = GetComponent<StoreHandler>();
 			if(Melmera.DebugU.enabled){
 				debug = true;
 			}

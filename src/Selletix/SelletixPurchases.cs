@@ -4,6 +4,10 @@ using Melmera.IAP;
 namespace Selletix {
 	public class SelletixPurchases : MonoBehaviour, IPurchaseListener {
 
+		void Start() {
+			CafeBazaarManager.instance.Init(this);
+		}
+
 		void IPurchaseListener.OnPurchaseCanceled(object productId) {
 			
 		}

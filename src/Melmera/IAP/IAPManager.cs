@@ -168,7 +168,7 @@ namespace Melmera.IAP
                     UnityEngine.Debug.Log("IAPManager registering " + product.key + "...");
                 }
 
-                builder.AddProduct(product.key, product.type, new IDs
+                builder.AddProduct(product.key, (ProductType)product.type, new IDs
                 {
                     { androidKey, androidStoreKey },
                     { product.iosKey, AppleAppStore.Name },

@@ -1,0 +1,4 @@
+public class ItemForgeCost
+{
+	public enum UPGRADE_MATERIAL { Red, Green, Blue }
+}

@@ -1,0 +1,7 @@
+namespace Melmera
+{
+	public static class DebugU
+	{
+		public static bool enabled;
+	}
+}
