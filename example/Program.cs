@@ -73,7 +73,7 @@ Debug.Log(ChallengeManager.instance.DebugPrint());
 
 Debug.Log("== In-app purchases");
 IAPManager.Init(new IProductData[] { gems }, ok => Debug.Log("IAPManager.Init: " + ok));
-IAPManager.PurchaseProduct("gems_100", (ok, purchase) => Debug.Log("PurchaseProduct: " + ok + " " + purchase), null);
+IAPManager.PurchaseProduct("gems_100", (ok, purchase) => Debug.Log("PurchaseProduct: " + ok + ", " + (purchase == null ? "no purchase" : purchase.ToString())), null);
 
 Debug.Log("== Cafe Bazaar");
 CafeBazaarManager.debug = true;

@@ -5,13 +5,9 @@ using Xunit;
 public class AchievementsTests : Scene
 {
 	/* MonsterKillCount's targets start 10, 20, 50; its step rewards start POTION_HP, POTION_MANA, POTION_HP */
-	private GameObject managerObject;
-
 	private AchievementsManager Manager()
 	{
-		if (managerObject != null) Object.Destroy(managerObject);
-		managerObject = Make("Achievements");
-		managerObject.AddComponent<AchievementsManager>().Initialize();
+		Remake("Achievements").AddComponent<AchievementsManager>().Initialize();
 		return AchievementsManager.instance;
 	}
 

@@ -4,13 +4,9 @@ using Xunit;
 
 public class ChallengeTests : Scene
 {
-	private GameObject managerObject;
-
 	private ChallengeManager NewManager()
 	{
-		if (managerObject != null) Object.Destroy(managerObject);
-		managerObject = Make("ChallengeManager");
-		return managerObject.AddComponent<ChallengeManager>();
+		return Remake("ChallengeManager").AddComponent<ChallengeManager>();
 	}
 
 	/* A new ChallengeManager, after the menu is loaded and its 0.2 s wait has passed */

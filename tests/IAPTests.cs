@@ -9,7 +9,6 @@ using Xunit;
 
 public class IAPTests : Scene
 {
-	private GameObject managerObject;
 	private bool? answer;
 	private IPurchaseData bought;
 
@@ -36,9 +35,7 @@ public class IAPTests : Scene
 
 	private void NewManager()
 	{
-		if (managerObject != null) UnityEngine.Object.Destroy(managerObject);
-		managerObject = Make("IAPManager");
-		managerObject.AddComponent<IAPManager>();
+		Remake("IAPManager").AddComponent<IAPManager>();
 	}
 
 	private bool? Init(AndroidStoreU store)
@@ -80,7 +77,7 @@ public class IAPTests : Scene
 		Application.internetReachability = NetworkReachability.NotReachable;
 		Assert.False(Init(AndroidStoreU.NotSpecified));
 
-		UnityEngine.Object.Destroy(managerObject);
+		UnityEngine.Object.Destroy(IAPManager.instance.gameObject);
 		Melmera.DebugU.enabled = true;
 		bool? initialized = null;
 		Assert.Contains("IAPManager instance is null;", Logged(() => IAPManager.Init(Products(), ok => initialized = ok)));

@@ -31,6 +31,13 @@ public abstract class Scene : IDisposable
 		return go;
 	}
 
+	/* A new object in place of the ones made before under this name */
+	protected GameObject Remake(string name)
+	{
+		foreach (GameObject go in made) if (go.name == name) UnityEngine.Object.Destroy(go);
+		return Make(name);
+	}
+
 	protected static void Frames(int count, float deltaTime = 0.1f)
 	{
 		for (int i = 0; i < count; i++) EngineLoop.Tick(deltaTime);

@@ -55,6 +55,15 @@ public class SkillTests : Scene
 		return skill;
 	}
 
+	/* Adds 10 skill power at level 1 for one second */
+	private SkillSelfBuff Rage()
+	{
+		SkillSelfBuff rage = Skill<SkillSelfBuff>("SKILL_RAGE");
+		rage.casterBuffs = new[] { new StatModifierByLevel(StatType.SkillPower, StatModifierType.Additive, new float[] { 10, 20, 30, 40, 50 }) };
+		rage.skillDuration[0] = 1;
+		return rage;
+	}
+
 	private void Cast(Skill skill)
 	{
 		controller.EquipSkill(0, skill);
@@ -213,9 +222,7 @@ public class SkillTests : Scene
 	[Fact]
 	public void TheSelfBuffLastsTheLevelsDuration()
 	{
-		SkillSelfBuff rage = Skill<SkillSelfBuff>("SKILL_RAGE");
-		rage.casterBuffs = new[] { new StatModifierByLevel(StatType.SkillPower, StatModifierType.Additive, new float[] { 10, 20, 30, 40, 50 }) };
-		rage.skillDuration[0] = 1;
+		SkillSelfBuff rage = Rage();
 		Cast(rage);
 		Frames(1, 0.25f);
 		Assert.Equal(30, stats.GetStatValue(StatType.SkillPower));
@@ -229,9 +236,7 @@ public class SkillTests : Scene
 	[Fact]
 	public void ASelfBuffAppliedOnHitCountsThatFramesHits()
 	{
-		SkillSelfBuff rage = Skill<SkillSelfBuff>("SKILL_RAGE");
-		rage.casterBuffs = new[] { new StatModifierByLevel(StatType.SkillPower, StatModifierType.Additive, new float[] { 10, 20, 30, 40, 50 }) };
-		rage.skillDuration[0] = 1;
+		SkillSelfBuff rage = Rage();
 		rage.applyOnHit = true;
 		Cast(rage);
 		Frames(1, 0.25f);
