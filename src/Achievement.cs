@@ -57,6 +57,7 @@ public class Achievement {
 		SetOnPrefValue();
 		SetOnPrefSteps();
 		SetOnPrefIncremented();
+		SetOnPrefSubimitedValue();
 	}
 
 //================================================================

@@ -61,9 +61,9 @@ public class Skill : MonoBehaviour
 
 	public void SetSkillLevel(int level)
 	{
-		// Only 0 to 5 is accepted. Out-of-range values are logged and the previous level is kept.
-		if(level < 0 || level > 5) {
-			Debug.LogError("(Skill:SetSkillLevel) Skill level outside required range (0-5)", transform);
+		// Only 1 to 5 is accepted. Out-of-range values are logged and the previous level is kept.
+		if(level < 1 || level > 5) {
+			Debug.LogError("(Skill:SetSkillLevel) Skill level outside required range (1-5)", transform);
 			return;
 		}
 		this._skillLevel = level;
@@ -116,7 +116,7 @@ public class Skill : MonoBehaviour
 		} else {
 			casterStatCtrl = caster.GetComponent<StatController>();
 		
-			if((caster = playerGO) != false)
+			if(caster == playerGO)
 				casterAnimation = caster.GetComponentInChildren<Animation>();
 			// The enum name is sent as the animation name, so AvaiableAnimations entries must
 			// match the clip names.

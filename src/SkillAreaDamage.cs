@@ -61,7 +61,7 @@ public class SkillAreaDamage : Skill
 			else {
 				/* We only expand it until we reach the max size and then we disable */
 				radius = radius + areaIncrease;
-				if(radius >= areaMaxSize)
+				if(areaMaxSize > 0 && radius >= areaMaxSize)
 				{
 					// At full size, colliders on layer 13 (mask 8192) are passed through
 					// OnTriggerEnter so the tag and state checks still apply. The next Update then

@@ -73,13 +73,13 @@ public class SkillController : MonoBehaviour
        }
        
        /// <summary>
-       /// The idle check comes first, and &amp;&amp; short-circuits, so mana is charged only when
-       /// no skill is running. The slot must hold a skill.
+       /// The block and idle checks come first, and &amp;&amp; short-circuits, so mana is charged only
+       /// when skills are not blocked and no skill is running. The slot must hold a skill.
        /// </summary>
        private void ExecuteSkill(int slot) {
           /* Go here when a skill button has been sent by button. make sure the hero isnt already using one,
            * attached the animation, play it, disable cooldown. */
-          if ((currentState == SKILL_STATE.IDLE) &&
+          if (!skillsBlocked && (currentState == SKILL_STATE.IDLE) &&
               equippedSkills[slot].IsReady(playerStatCtrl)) {
                        /* Execute the skill */
                		equippedSkills[slot].DoSkill(gameObject, playerShield.transform.position, transform.rotation);
@@ -176,5 +176,6 @@ public class SkillController : MonoBehaviour
 	private void BlockSkills(bool block)
 	{
 		skillsBlocked = block;
+		CheckSkillButtons();
 	}
 }

@@ -152,6 +152,8 @@ public class SkillProjectile : Skill
 		ActivateEffects(launchEffects, false);
 		ActivateEffects(travelEffects, false);
 		ActivateEffects(hitEffects, false);
+		PlayAudioSources(launchAudio, false);
+		PlayAudioSources(travelAudio, false);
 		collider.enabled = false;
 		// IDLE lets IsReady accept the projectile again.
 		projectileState = PROJECTILE_STATE.IDLE;

@@ -105,5 +105,8 @@ public class AchievementsTests : Scene
 		Assert.Equal(7, manager.GetKeyValue("GoldSpentCount"));
 		Assert.Equal(7, manager.GetKeyValue(2));
 		Assert.Equal(4, manager.GetKeySubimited("GoldSpentCount"));
+
+		manager.Save();
+		Assert.Equal(4, Manager().GetKeySubimited(2));
 	}
 }

@@ -14,6 +14,6 @@ public class Recorder : MonoBehaviour
 	void Enable(bool enable) { messages.Add("Enable " + enable); }
 	void Lock() { messages.Add("Lock"); }
 	void Unlock() { messages.Add("Unlock"); }
-	void DoSkill(string animation) { }
+	void DoSkill(string animation) { messages.Add("DoSkill " + animation); }
 	void YieldFromSkillToWalk(float seconds) { }
 }

@@ -112,6 +112,11 @@ public class SkillTests : Scene
 		Assert.Equal(2, PlayerPrefs.GetInt("PlayEvents.0.0.0"));
 
 		Frames(7);
+		player.SendMessage("BlockSkills", true);
+		Assert.Equal("Enable False", Of(controller.skillButtons[0]).messages.Last());
+		player.SendMessage("SkillButton", controller.skillButtons[0]);
+		Assert.Equal(80, Mana);
+		player.SendMessage("BlockSkills", false);
 		stats.AddStatValue(StatType.Mana, -75);
 		player.SendMessage("SkillButton", controller.skillButtons[0]);
 		Assert.Equal(5, Mana);
@@ -133,6 +138,11 @@ public class SkillTests : Scene
 		Assert.Single(Of(enemy).hitTimes);
 		Assert.Equal(40, Of(enemy).lastHit.damage);
 		Assert.True(fireball.IsReady(stats, false));
+
+		fireball.DoSkill(enemy);
+		Assert.Equal(enemy, fireball.caster);
+		Assert.Equal("DoSkill walk", Of(enemy).messages.Single());
+		Assert.Single(Of(player).messages);
 	}
 
 	[Fact]
@@ -264,6 +274,8 @@ public class SkillTests : Scene
 
 		Assert.Contains("Skill level outside required range", Logged(() => fireball.SetSkillLevel(6)));
 		Assert.Equal(1, fireball.skillLevel);
+		Assert.Contains("Skill level outside required range", Logged(() => fireball.SetSkillLevel(0)));
+		Assert.Equal(40, fireball.GetSkillDamage());
 		fireball.SetSkillLevel(3);
 		Assert.Equal(30, fireball.GetManaCost());
 	}
