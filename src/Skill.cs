@@ -27,10 +27,10 @@ public class Skill : MonoBehaviour
 	public StatModifierByLevel[] enemyBuffs;
 
 	public StatModifierByLevel skillDamage = new StatModifierByLevel(StatType.Damage, StatModifierType.Additive,
-	                                                                 new float[5]);
+	                                                                 new float[Constants.MAX_ITEM_LEVEL]);
 	public bool usesMana = true;
 	public StatModifierByLevel manaCost = new StatModifierByLevel(StatType.Mana, StatModifierType.Additive,
-	                                                              new float[5]);
+	                                                              new float[Constants.MAX_ITEM_LEVEL]);
 	public float[] skillDuration = new float[Constants.MAX_ITEM_LEVEL];
 
 	public SkillController.AvaiableAnimations skillAnimation;
@@ -62,7 +62,7 @@ public class Skill : MonoBehaviour
 	public void SetSkillLevel(int level)
 	{
 		// Only 1 to 5 is accepted. Out-of-range values are logged and the previous level is kept.
-		if(level < 1 || level > 5) {
+		if(level < 1 || level > Constants.MAX_ITEM_LEVEL) {
 			Debug.LogError("(Skill:SetSkillLevel) Skill level outside required range (1-5)", transform);
 			return;
 		}
@@ -191,7 +191,7 @@ public class Skill : MonoBehaviour
 	public DamageInfo GetSkillDamageInfo(int level, StatController caster)
 	{
 		/* haha DamageInfo constructor to the rescue! */
-		return new DamageInfo((int)GetSkillDamage(level, caster), DamageInfo.ATTACK_TYPE.SKILL, pushesBack?true:false, skillKillRagForce);
+		return new DamageInfo((int)GetSkillDamage(level, caster), DamageInfo.ATTACK_TYPE.SKILL, pushesBack, skillKillRagForce);
 	}
 
 	public float GetManaCost()
@@ -285,12 +285,12 @@ public class Skill : MonoBehaviour
 	protected AudioSource[] FindAudioSources(string location)
 	{
 		// The prefab must have an "Audio" child holding the given path.
-		return this.transform.FindChild("Audio").transform.FindChild(location).GetComponentsInChildren<AudioSource>();
+		return this.transform.FindChild("Audio").FindChild(location).GetComponentsInChildren<AudioSource>();
 	}
 
 	protected Skill[] FindAuxSkills(string location)
 	{
 		// Same layout rule under an "AuxSkill" child.
-		return this.transform.FindChild("AuxSkill").transform.FindChild(location).GetComponentsInChildren<Skill>();
+		return this.transform.FindChild("AuxSkill").FindChild(location).GetComponentsInChildren<Skill>();
 	}
 }

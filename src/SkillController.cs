@@ -122,7 +122,7 @@ public class SkillController : MonoBehaviour
        /* Modifies the UI elements that allow to select a skill, by enabling them or not  */
        private void EnableSkillButton(int buttonSlot, bool enable)
        {
-               string message = string.Empty;;
+               string message = string.Empty;
                if(enable) message = "Unlock"; else message = "Lock";
 
                // The button must handle "Lock" and "Unlock" messages.
