@@ -86,10 +86,8 @@ namespace Melmera.IAP
 
             manager.m_initializing = true;
 
-            ConfigurationBuilder builder = null;
-
             manager.m_androidStore = UnityEngine.Application.isEditor ? AndroidStore.NotSpecified : androidStore != AndroidStoreU.NotSpecified ? (AndroidStore)androidStore : AndroidStore.GooglePlay;
-            builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance(manager.m_androidStore));
+            ConfigurationBuilder builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance(manager.m_androidStore));
 
             int count = productData.Length;
 
